@@ -149,6 +149,7 @@ namespace xCommons.Tests
 
             var expected = DateTimeOffset.UtcNow.AddMinutes(15).ToUnixTimeMilliseconds();
             Assert.InRange("15m".GenerateDateTimeOffset(), expected, expected + 5000);
+            Assert.Equal(0L, "m".GenerateDateTimeOffset());
             Assert.Equal(0L, "15".GenerateDateTimeOffset());
             Assert.Equal(0L, ((string)null).GenerateDateTimeOffset());
             Assert.Equal(0L, "99999999999m".GenerateDateTimeOffset());

@@ -1084,7 +1084,7 @@ namespace xCommons.Extensions
 
             var _offset = 0;
             var _numberPart = offsetProvider.GetDigits();
-            var _typePart = offsetProvider.Replace(_numberPart, "");
+            var _typePart = _numberPart.IsNullOrEmpty() ? "" : offsetProvider.Replace(_numberPart, "");
 
             if(_numberPart.IsNullOrEmpty() || _typePart.IsNullOrEmpty())
             {
