@@ -151,6 +151,7 @@ namespace xCommons.Tests
                 (await authorization.AuthorizeAsync(new ClaimsPrincipal(new ClaimsIdentity(roles.Select(r => new Claim("role", r)))), policy)).Succeeded;
 
             Assert.True(await Allowed("admin", "admin"));
+            Assert.True(await Allowed("admin", "user", "admin"));
             Assert.False(await Allowed("admin", "user"));
             Assert.False(await Allowed("admin"));
             Assert.False(await Allowed("none", "admin"));

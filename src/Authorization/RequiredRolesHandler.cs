@@ -8,9 +8,8 @@ namespace xCommons.Authorization
     public class RequiredRolesHandler : AuthorizationHandler<RequiredRolesRequirement>
     {
         /// <summary>
-        /// Only the first "role" claim is checked, so a user whose first role is not listed fails
-        /// even if a later one is. Returning without Succeed leaves the requirement unmet without
-        /// forcing a failure.
+        /// Succeeds when any "role" claim is listed in Roles. Returning without Succeed leaves the
+        /// requirement unmet without forcing a failure.
         /// </summary>
         protected override Task HandleRequirementAsync(AuthorizationHandlerContext context, RequiredRolesRequirement requirement)
         {
@@ -25,7 +24,7 @@ namespace xCommons.Authorization
                 context
                 .User
                 .Claims
-                .FirstOrDefault(c => c.Type == "role");
+                .FirstOrDefault(c => c.Type == "role" && requirement.Roles.Contains(c.Value));
 
             if (_context_Role_ClaimValue is null ||
                 !requirement.Roles.Contains(_context_Role_ClaimValue.Value))
