@@ -11,6 +11,11 @@ using Xunit;
 
 namespace xCommons.Tests
 {
+    // One test changes the process's local time zone, so this class runs apart from the others.
+    [CollectionDefinition(nameof(CommonExtensionsTests), DisableParallelization = true)]
+    public class LocalTimeZoneCollection { }
+
+    [Collection(nameof(CommonExtensionsTests))]
     public class CommonExtensionsTests
     {
         public enum Shade
@@ -31,6 +36,8 @@ namespace xCommons.Tests
             var json = JObject.Parse("<a><b>1</b></a>".ToJSON());
             Assert.Equal("1", (string)json["a"]["b"]);
             Assert.Equal("", "<a><b>".ToJSON());
+            Assert.Equal("Status: ok", (string)JObject.Parse("<a><b>Status: ok</b></a>".ToJSON())["a"]["b"]);
+            Assert.Equal("1", (string)JObject.Parse("<s:Envelope xmlns:s=\"urn:x\"><s:Body>1</s:Body></s:Envelope>".ToJSON())["Envelope"]["Body"]);
         }
 
         [Fact]
@@ -41,6 +48,7 @@ namespace xCommons.Tests
             Assert.Equal("1", "{\"a\":\"1\"}".JSONToDictionary()["a"]);
             Assert.Null("{\"a\":{\"b\":1}}".JSONToDictionary());
             Assert.Equal(new Dictionary<string, string> { ["Name"] = "Ann", ["Age"] = "3" }, Ann().ToDictionary());
+            Assert.Null(new Person { Age = 3 }.ToDictionary()["Name"]);
 
             dynamic token = "{\"a\":{\"b\":2}}".ToDynamicObject();
             Assert.Equal(2, (int)token.a.b);
@@ -146,6 +154,18 @@ namespace xCommons.Tests
             Assert.False(DateTime.UtcNow.AddMinutes(1).IsExPired());
             Assert.True(0L.IsExpired());
             Assert.False(DateTime.UtcNow.AddHours(1).ToString("o").IsExpired());
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            try
+            {
+                Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+                TimeZoneInfo.ClearCachedData();
+                Assert.True(DateTime.UtcNow.AddMinutes(-30).ToString("o").IsExpired());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
 
             var expected = DateTimeOffset.UtcNow.AddMinutes(15).ToUnixTimeMilliseconds();
             Assert.InRange("15m".GenerateDateTimeOffset(), expected, expected + 5000);
@@ -174,6 +194,13 @@ namespace xCommons.Tests
             }
             Assert.Equal("Ann", Assert.Single(models).Name);
 
+            models.Clear();
+            await foreach (var model in new MemoryStream("{\"name\":\"Ann\"}\n{\"name\":\"Bob\"}\n".ToBytes()).ToModelAsyncEnumerable<Person>())
+            {
+                models.Add(model);
+            }
+            Assert.Equal(new[] { "Ann", "Bob" }, models.Select(m => m.Name));
+
             var texts = new List<string>();
             await foreach (var text in new MemoryStream("{\"a\":1}".ToBytes()).ToStringAsyncEnumerable())
             {
@@ -199,7 +226,7 @@ namespace xCommons.Tests
         [Fact]
         public async Task CollectionsAndTasksHelpers()
         {
-            Assert.Equal(new[] { "a", "c", "d" }, new List<string> { "a", "b", "a", "c" }.Update("b", "d"));
+            Assert.Equal(new[] { "a", "d", "a", "c" }, new List<string> { "a", "b", "a", "c" }.Update("b", "d"));
             Assert.Empty(new List<string>().Update("b", "d"));
 
             var items = new List<string> { "x", "y", "z" };

@@ -87,9 +87,9 @@ namespace xCommons.Extensions
 
             foreach (var property in properties)
             {
-                // Every public property must be readable without index arguments and hold a
-                // non-null value, or this line throws.
-                dictionary.Add(property.Name, property.GetValue(source, null).ToString());
+                // Every public property must be readable without index arguments, or this line
+                // throws. A null value is added as null.
+                dictionary.Add(property.Name, property.GetValue(source, null)?.ToString());
             }
 
             return dictionary;
@@ -117,8 +117,9 @@ namespace xCommons.Extensions
             try
             {
                 output = XMLToJSONHelper.ToJSON(source);
-                // Every occurrence of "s:" and "a:" is removed, in names and values alike.
-                output = output.Replace("s:", "").Replace("a:", "");
+                // The "s:" and "a:" namespace prefixes are removed from element and attribute names;
+                // values are kept as they are.
+                output = Regex.Replace(output, "\"(@?)[sa]:(?=[^\"]*\":)", "\"$1");
             }
             catch { }
 
@@ -381,10 +382,12 @@ namespace xCommons.Extensions
 
         public static byte[] ToMd5Bytes(this string source)
         {
-            var md5CryptoServiceProvider = new MD5CryptoServiceProvider();
-            var hashedBytes = md5CryptoServiceProvider.ComputeHash(Encoding.UTF8.GetBytes(source));
+            using (var md5CryptoServiceProvider = new MD5CryptoServiceProvider())
+            {
+                var hashedBytes = md5CryptoServiceProvider.ComputeHash(Encoding.UTF8.GetBytes(source));
 
-            return hashedBytes;
+                return hashedBytes;
+            }
         }
 
         public static string ToMd5String(this string source)
@@ -478,7 +481,8 @@ namespace xCommons.Extensions
                 yield break;
             }
 
-            // Runs while source.CanRead is true; each read closes the stream, which ends the loop.
+            // Runs while source.CanRead is true; the read that reaches the end of the stream closes
+            // it, which ends the loop.
             while (source.CanRead)
             {
                 var result = await source.ReadModelFromStream<T>(cancellationToken);
@@ -561,13 +565,18 @@ namespace xCommons.Extensions
                 return result;
             }
 
-            // Disposing the StreamReader also closes source, so after one call the stream can no
-            // longer be read and CanRead turns false. ReadLine returns null at end of stream, so
-            // the result can be null as well as empty. The token can only stop the read before it
-            // starts.
-            using (var streamReader = new StreamReader(source))
+            // The line is read byte by byte, so source stays at the start of the next line. Once
+            // its end is reached, source is closed and CanRead turns false. ReadLine returns null
+            // at end of stream, so the result can be null as well as empty. The token can only
+            // stop the read before it starts.
+            using (var line = new MemoryStream())
+            using (var streamReader = new StreamReader(line))
             {
                 result = await Task.Run(() => {
+                    var next = source.ReadByte();
+                    for (; next >= 0 && next != '\n'; next = source.ReadByte()) { line.WriteByte((byte)next); }
+                    if (next < 0 || (source.CanSeek && source.Position == source.Length)) { source.Close(); }
+                    line.Position = 0;
                     return streamReader.ReadLine();
                 }, cancellationToken);
             }
@@ -585,11 +594,12 @@ namespace xCommons.Extensions
                 return output;
             }
 
-            // Except has set semantics: it removes every item equal to sourceItem and also drops
-            // duplicates from the rest, and updateWith goes at the end. Example: [a, b, a, c] with
-            // b replaced by d gives [a, c, d].
-            output = source.Except<T>(new List<T> { sourceItem }).ToList();
-            output.Add(updateWith);
+            // The first item equal to sourceItem is replaced in place; when none is equal,
+            // updateWith goes at the end. Example: [a, b, a, c] with b replaced by d gives
+            // [a, d, a, c].
+            output = source.ToList();
+            var index = output.IndexOf(sourceItem);
+            if (index < 0) { output.Add(updateWith); } else { output[index] = updateWith; }
 
             return output;
         }
@@ -602,8 +612,9 @@ namespace xCommons.Extensions
                 return output;
             }
 
-            output = source.Except<T>(new List<T> { sourceItem }).ToList();
-            output.Add(updateWith);
+            output = source.ToList();
+            var index = output.IndexOf(sourceItem);
+            if (index < 0) { output.Add(updateWith); } else { output[index] = updateWith; }
 
             return output;
         }
@@ -616,8 +627,9 @@ namespace xCommons.Extensions
                 return output;
             }
 
-            output = source.Except<T>(new List<T> { sourceItem }).ToList();
-            output.Add(updateWith);
+            output = source.ToList();
+            var index = output.IndexOf(sourceItem);
+            if (index < 0) { output.Add(updateWith); } else { output[index] = updateWith; }
 
             return output;
         }
@@ -992,9 +1004,9 @@ namespace xCommons.Extensions
 
         public static bool IsExpired(this string source)
         {
-            // Parsing follows the current culture and throws FormatException on bad input. The
-            // parsed value must denote UTC time for the comparison to hold.
-            var dateTime = DateTime.Parse(source);
+            // Parsing follows the current culture and throws FormatException on bad input. A time
+            // with a zone designator is converted to UTC; one without must denote UTC time.
+            var dateTime = DateTime.Parse(source, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
             return dateTime.IsExPired();
         }
 

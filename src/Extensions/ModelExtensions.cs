@@ -205,7 +205,7 @@ namespace xCommons.Extensions
         {
             var propertyValue = default(TProp);
 
-            var _hasProperty = source.HasProperty(property);
+            var _hasProperty = source.HasProperty(property, bindingAttr);
             if (_hasProperty)
             {
                 var prop = source.GetType().GetProperty(property, bindingAttr);
@@ -227,7 +227,7 @@ namespace xCommons.Extensions
         {
             var fieldValue = default(TField);
 
-            var _hasField = source.HasField(field);
+            var _hasField = source.HasField(field, bindingAttr);
             if (_hasField)
             {
                 var fld = source.GetType().GetField(field, bindingAttr);
@@ -249,7 +249,7 @@ namespace xCommons.Extensions
                                         BindingFlags bindingAttr = (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             where T : class
         {
-            var propertyValue = source.HasProperty(property);
+            var propertyValue = source.HasProperty(property, bindingAttr);
             if (!propertyValue)
             { return propertyValue; }
 
@@ -277,7 +277,7 @@ namespace xCommons.Extensions
                                         BindingFlags bindingAttr = (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             where T : class
         {
-            var fieldValue = source.HasField(field);
+            var fieldValue = source.HasField(field, bindingAttr);
             if (!fieldValue)
             { return fieldValue; }
 

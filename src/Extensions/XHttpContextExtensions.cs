@@ -9,15 +9,14 @@ namespace xCommons.Extensions
     public static class XHttpContextExtensions
     {
         /// <summary>
-        /// Reads the whole upload into memory. The length comes from a second stream and is cast to
-        /// int.
+        /// Reads the whole upload into memory. The stream's length is cast to int.
         /// </summary>
         public static byte[] ToByteArray(this IFormFile source)
         {
             byte[] data;
             using (var br = new BinaryReader(source.OpenReadStream()))
             {
-                var _length = (int)source.OpenReadStream().Length;
+                var _length = (int)br.BaseStream.Length;
                 data = br.ReadBytes(_length);
             }
             return data;
