@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Mvc.Filters;
 
 using xCommons.Extensions;
 using xCommons.Configurations;
+using xCommons.Constants;
 
 namespace xCommons.Attributes
 {
@@ -30,7 +31,7 @@ namespace xCommons.Attributes
                 .HttpContext
                 .Request
                 .Headers
-                .Any(h => h.Key.ToNormalString() == "X-PoweredBy".ToNormalString() && h.Value == config.XPoweredValue);
+                .Any(h => h.Key.ToNormalString() == XAuthorization.XPoweredBy.ToNormalString() && h.Value == config.XPoweredValue);
 
             bool isAllowAnonymous = context.IsAnonymousAllowed();
 

@@ -3,6 +3,8 @@ using Microsoft.AspNetCore.Authorization;
 using System.Linq;
 using System.Threading.Tasks;
 
+using xCommons.Constants;
+
 namespace xCommons.Authorization
 {
     public class RequiredRolesHandler : AuthorizationHandler<RequiredRolesRequirement>
@@ -16,7 +18,7 @@ namespace xCommons.Authorization
             var _contextContainsRole =
                 context
                 .User
-                .HasClaim(c => c.Type == "role");
+                .HasClaim(c => c.Type == XCustomClaims.Role);
 
             if (!_contextContainsRole) { return Task.CompletedTask; }
 
@@ -24,7 +26,7 @@ namespace xCommons.Authorization
                 context
                 .User
                 .Claims
-                .FirstOrDefault(c => c.Type == "role" && requirement.Roles.Contains(c.Value));
+                .FirstOrDefault(c => c.Type == XCustomClaims.Role && requirement.Roles.Contains(c.Value));
 
             if (_context_Role_ClaimValue is null ||
                 !requirement.Roles.Contains(_context_Role_ClaimValue.Value))

@@ -6,6 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Mvc;
 using xCommons.Configurations;
+using xCommons.Constants;
 using xCommons.Filters;
 using Microsoft.OpenApi.Models;
 using Swashbuckle.AspNetCore.SwaggerGen;
@@ -67,7 +68,7 @@ namespace xCommons.Extensions
                     In = ParameterLocation.Header,
                     Description = "Bearer token",
                     Type = SecuritySchemeType.ApiKey,
-                    Name = "Authorization"
+                    Name = XAuthorization.Header
                 });
                 source.AddSecurityRequirement(new OpenApiSecurityRequirement()
                 {
@@ -207,7 +208,7 @@ namespace xCommons.Extensions
                 Console.WriteLine("XCommons: there is no provided allowedOrigins, start app without any specific cors, this may be unsecure ...");
                 source.AddCors(options =>
                 {
-                    options.AddPolicy("AllowedOrigins", builder =>
+                    options.AddPolicy(XPolicy.AllowedOrigins, builder =>
                     {
                         builder.AllowAnyOrigin().AllowAnyHeader().AllowAnyMethod().WithExposedHeaders("*");
                     });
@@ -217,7 +218,7 @@ namespace xCommons.Extensions
             {
                 source.AddCors(options =>
                 {
-                    options.AddPolicy("AllowedOrigins", builder =>
+                    options.AddPolicy(XPolicy.AllowedOrigins, builder =>
                     {
                         // Credentials are allowed only when an explicit origin list is given.
                         builder.WithOrigins(allowedOrigins.ToArray()).AllowAnyHeader().AllowAnyMethod().AllowCredentials().WithExposedHeaders("*");
@@ -230,7 +231,7 @@ namespace xCommons.Extensions
         {
             // The policy name must match the one registered in AddXCors, and AddXCors must have
             // been called.
-            sources.UseCors("AllowedOrigins");
+            sources.UseCors(XPolicy.AllowedOrigins);
         }
 
         public static void AddXApiV1Versioning(this IServiceCollection services)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Extensions.Configuration;
 using xCommons.Configurations;
+using xCommons.Constants;
 
 namespace xCommons.Extensions
 {
@@ -13,7 +14,7 @@ namespace xCommons.Extensions
         /// </summary>
         public static XAppConfiguration GetXAppConfiguration(this IConfiguration source)
         {
-            var confMessageTitlesSection = source.GetSection("MessageResourceTitles");
+            var confMessageTitlesSection = source.GetSection(ConfigurationNodeNames.MESSAGE_RESOURCE_TITLES_NODE);
             var conf = new XAppConfiguration()
             {
                 Name = source["Name"],
@@ -30,7 +31,7 @@ namespace xCommons.Extensions
 
         public static XSwaggerConfiguration GetXSwaggerConfiguration(this IConfiguration source)
         {
-            var conf = source.GetSection("SwaggerConfiguration");
+            var conf = source.GetSection(ConfigurationNodeNames.SWAGGER_NODE);
             // Get returns null when the section is absent, which AddXSwagger handles.
             return conf.Get<XSwaggerConfiguration>();
         }
