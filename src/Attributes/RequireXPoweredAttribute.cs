@@ -26,7 +26,7 @@ namespace xCommons.Attributes
 
             // The header name is compared after ToNormalString, while the value must equal
             // XPoweredValue exactly.
-            var requestHasPowerd =
+            var requestHasXPowered =
                 context
                 .HttpContext
                 .Request
@@ -38,7 +38,7 @@ namespace xCommons.Attributes
             // When ignoreAnonymous is false, AllowAnonymous actions still need the header.
             if (ignoreAnonymous && isAllowAnonymous) { return; }
 
-            if (!requestHasPowerd)
+            if (!requestHasXPowered)
             {
                 context.Result = new UnauthorizedResult();
             }

@@ -22,14 +22,14 @@ namespace xCommons.Authorization
 
             if (!_contextContainsRole) { return Task.CompletedTask; }
 
-            var _context_Role_ClaimValue =
+            var _roleClaim =
                 context
                 .User
                 .Claims
                 .FirstOrDefault(c => c.Type == XCustomClaims.Role && requirement.Roles.Contains(c.Value));
 
-            if (_context_Role_ClaimValue is null ||
-                !requirement.Roles.Contains(_context_Role_ClaimValue.Value))
+            if (_roleClaim is null ||
+                !requirement.Roles.Contains(_roleClaim.Value))
             { return Task.CompletedTask; }
 
             context.Succeed(requirement);

@@ -196,16 +196,16 @@ namespace xCommons.Extensions
 
         public static T ConvertTo<T>(this object source)
         {
-            var destinationType = default(T);
+            var destination = default(T);
             try
             {
                 // Any failed conversion, including a null source for a value type, returns
                 // default(T).
                 var obj = Convert.ChangeType(source, typeof(T));
-                destinationType = (T)(obj);
+                destination = (T)(obj);
             }
             catch { }
-            return destinationType;
+            return destination;
         }
 
         public static T MapConvert<T>(this T source)
@@ -676,9 +676,9 @@ namespace xCommons.Extensions
             return source.ToList().GetNthItems(n, throwException);
         }
 
-        public static bool IsNullOrEmpty(this string sourse)
+        public static bool IsNullOrEmpty(this string source)
         {
-            return string.IsNullOrEmpty(sourse);
+            return string.IsNullOrEmpty(source);
         }
 
         public static string GetStringValue(this Enum source)

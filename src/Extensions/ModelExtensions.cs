@@ -249,23 +249,23 @@ namespace xCommons.Extensions
                                         BindingFlags bindingAttr = (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             where T : class
         {
-            var propertyValue = source.HasProperty(property, bindingAttr);
-            if (!propertyValue)
-            { return propertyValue; }
+            var isSet = source.HasProperty(property, bindingAttr);
+            if (!isSet)
+            { return isSet; }
 
             var prop = source.GetType().GetProperty(property, bindingAttr);
             try
             {
-                propertyValue = true;
+                isSet = true;
                 prop.SetValue(source, value);
 
             }
             catch
             {
-                propertyValue = false;
+                isSet = false;
             }
 
-            return propertyValue;
+            return isSet;
         }
 
         /// <summary>
@@ -277,22 +277,22 @@ namespace xCommons.Extensions
                                         BindingFlags bindingAttr = (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             where T : class
         {
-            var fieldValue = source.HasField(field, bindingAttr);
-            if (!fieldValue)
-            { return fieldValue; }
+            var isSet = source.HasField(field, bindingAttr);
+            if (!isSet)
+            { return isSet; }
 
             var fld = source.GetType().GetField(field, bindingAttr);
             try
             {
-                fieldValue = true;
+                isSet = true;
                 fld.SetValue(source, value);
             }
             catch
             {
-                fieldValue = false;
+                isSet = false;
             }
 
-            return fieldValue;
+            return isSet;
         }
 
         /// <summary>
@@ -402,8 +402,8 @@ namespace xCommons.Extensions
             where T : class
         {
             var props = item.GetType().GetProperties();
-            var valuesAsStringList = props.Select(p => p.GetValue(item));
-            var jsonValues = valuesAsStringList.ToJSON();
+            var values = props.Select(p => p.GetValue(item));
+            var jsonValues = values.ToJSON();
             return jsonValues;
         }
         /// <summary>
@@ -429,15 +429,15 @@ namespace xCommons.Extensions
         {
             if (item.IsNull()) { return default; }
 
-            var setterMap = new Dictionary<string, Expression<Func<T, object>>>();
+            var columnsMap = new Dictionary<string, Expression<Func<T, object>>>();
             var props = item.GetType().GetProperties();
             foreach (var prop in props)
             {
-                setterMap
+                columnsMap
                    .Add(prop.Name,
                          (t) => t.GetType().GetProperty(prop.Name).GetValue(t, null));
             }
-            return setterMap;
+            return columnsMap;
         }
 
         /// <summary>
