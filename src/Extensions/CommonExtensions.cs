@@ -202,7 +202,7 @@ namespace xCommons.Extensions
                 // Any failed conversion, including a null source for a value type, returns
                 // default(T).
                 var obj = Convert.ChangeType(source, typeof(T));
-                destination = (T)(obj);
+                destination = (T)obj;
             }
             catch { }
             return destination;
@@ -646,7 +646,7 @@ namespace xCommons.Extensions
             {
                 if(throwException)
                 {
-                    throw ExceptionExtensions.ToException(XException.ObjectNotFound);
+                    throw XException.ObjectNotFound.ToException();
                 }
                 return list;
             }
@@ -720,7 +720,7 @@ namespace xCommons.Extensions
         public static bool IsDigits(this string source)
         {
             return source.GetDigits() != null
-                   && source.GetDigits().ToString() == source;
+                   && source.GetDigits() == source;
         }
 
         public static string ToNormalString(this string source)
@@ -1133,7 +1133,7 @@ namespace xCommons.Extensions
         {
             if(!source.IsValidIntId())
             {
-                ExceptionExtensions.Throw(XException.ObjectNotFound, null);
+                XException.ObjectNotFound.Throw();
             }
         }
 

@@ -44,7 +44,7 @@ namespace xCommons.Extensions
         {
             // The enum's numeric value becomes Id.
             var id = (int)source;
-            var message = ((XException)source).GetStringValue();
+            var message = source.GetStringValue();
 
             return new XError() { Id = id, Message = message };
         }

@@ -453,7 +453,7 @@ namespace xCommons.Extensions
             var props = item.GetType().GetProperties();
             foreach (var prop in props)
             {
-                var propName = prop.Name.ToString();
+                var propName = prop.Name;
                 var propVal = prop.GetValue(item);
                 valuesAsDictionary
                     .Add(propName, propVal.ToJSON());
